@@ -1,0 +1,14 @@
+using GameFramework.GameStructure.Levels;
+using UnityEngine;
+
+public class MyLevelManager : MonoBehaviour
+{
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

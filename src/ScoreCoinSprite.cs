@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ScoreCoinSprite : MonoBehaviour 
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}
