@@ -1,4 +1,3 @@
-using Assets.Scripts.Levels.Trampolines;
 using BeautifulTransitions.Scripts.Transitions.Components;
 using CnControls;
 using DG.Tweening;

@@ -244,11 +244,11 @@ public class TadpolesChoiceUI : MonoBehaviour {
             
             string costList = IAPManager.GetIAPObject("pacifier_" + currentPacifier).realPrice;
 
-            CostText.GetComponent<Text>().text = string.Empty + costList;
+            PacifierCostText.GetComponent<Text>().text = string.Empty + costList;
         }
         else
         {
-            CostText.GetComponent<Text>().text = "not found";
+            PacifierCostText.GetComponent<Text>().text = "not found";
         }
     }
 
