@@ -47,7 +47,6 @@ public static class Scenes
         shop.BuyCoinCostText = Label(panel, "CoinsCost");
         shop.NoAdsButton = Button(panel, "NoAds");
         shop.NoAdsText = Label(panel, "NoAdsCost");
-        Ui(panel, "Shine").AddComponent<UIRotate>();
 
         var chooser = Ui(canvas, "TadpolesChoice");
         var choice = chooser.AddComponent<TadpolesChoiceUI>();
@@ -67,6 +66,7 @@ public static class Scenes
         Collection(canvas);
         Label(canvas, "AllTrophies").AddComponent<DisplayAllTrophyText>();
         Ui(canvas, "FreePrize").AddComponent<FreePrizeButton>();
+        Ui(canvas, "FreePrizeShine").AddComponent<UIRotate>();
         var reward = Ui(canvas, "Reward");
         var content = reward.AddComponent<DialogInstance>().Target = Ui(reward, "Content", false);
         var rewardUI = reward.AddComponent<RewardUI>();
