@@ -78,36 +78,44 @@ namespace Heyzap
         public static void Show() => Debug.Log("Heyzap: interstitial ad shown");
     }
 
+    /// <summary>One kind of ad: a fetched ad is available until it is shown.</summary>
+    class AdUnit
+    {
+        bool available;
+        public void Fetch() => available = true;
+        public bool IsAvailable() => available;
+
+        public bool Show(string kind)
+        {
+            if (!available) return false;
+            available = false;
+            Debug.Log("Heyzap: " + kind + " ad shown");
+            return true;
+        }
+    }
+
     public static class HZVideoAd
     {
-        static bool available;
-        public static void Fetch() => available = true;
-        public static bool IsAvailable() => available;
-
-        public static void Show()
-        {
-            if (!available) return;
-            available = false;
-            Debug.Log("Heyzap: video ad shown");
-        }
+        static readonly AdUnit ads = new AdUnit();
+        public static void Fetch() => ads.Fetch();
+        public static bool IsAvailable() => ads.IsAvailable();
+        public static void Show() => ads.Show("video");
     }
 
     public static class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string adState, string adTag);
+        static readonly AdUnit ads = new AdUnit();
         static AdDisplayListener listener;
-        static bool available;
 
         public static void SetDisplayListener(AdDisplayListener displayListener) => listener = displayListener;
-        public static void Fetch() => available = true;
-        public static bool IsAvailable() => available;
+        public static void Fetch() => ads.Fetch();
+        public static bool IsAvailable() => ads.IsAvailable();
 
+        /// <summary>The ad is watched to the end.</summary>
         public static void Show()
         {
-            if (!available) return;
-            available = false;
-            Debug.Log("Heyzap: rewarded ad shown");
-            listener?.Invoke("incentivized_result_complete", "default");
+            if (ads.Show("rewarded")) listener?.Invoke("incentivized_result_complete", "default");
         }
     }
 }

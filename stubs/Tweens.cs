@@ -110,7 +110,8 @@ namespace DG.Tweening
             target.rotation = Quaternion.Euler(0, 0, Mathf.Lerp(from, to, loopType == LoopType.Yoyo && done % 2 == 1 ? 1 - t : t));
             if (elapsed < duration) return true;
             elapsed = 0;
-            return loops < 0 || ++done < loops;
+            done++;
+            return loops < 0 || done < loops;
         }
     }
 

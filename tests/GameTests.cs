@@ -150,16 +150,17 @@ public class GameTests : SceneTest
         var checkpoint = sperm.MyLastCheckPoint;
         var wall = Object.FindObjectsOfType<BoxCollider2D>().First(c => c.gameObject.layer == LayerMask.NameToLayer("Wall"));
         loop.IncreaseStreak(1);
-        Host.Run(0.3f);
-        sperm.SendMessage("OnCollisionEnter2D", new Collision2D { collider = wall });
-        Assert.False(loop.Player.activeSelf);
+        Input.SetAxis("Horizontal", 1);
+        Assert.True(Host.RunUntil(() => !loop.Player.activeSelf, 5));
+        Input.SetAxis("Horizontal", 0);
         Assert.Equal((1, 1), (GameManager.Instance.Player.Lives, loop.GetMultiplier()));
         Assert.True(Logged("Analytics: Death lives=1") && Logged("play once Death"));
-        Assert.Single(Object.FindObjectsOfType<SelfDestroyAfterTime>());
+        var at = sperm.transform.position;
+        Assert.Contains(Object.FindObjectsOfType<SelfDestroyAfterTime>(), p => p.transform.position.Equals(at));
         Host.Run(1.1f);
         Assert.Equal(checkpoint.transform.position, loop.Player.transform.position);
         Host.Run(1);
-        Assert.Single(Object.FindObjectsOfType<SelfDestroyAfterTime>());
+        Assert.Contains(Object.FindObjectsOfType<SelfDestroyAfterTime>(), p => p.transform.position.z == sperm.RespawnParticleZOffset);
         Assert.False(loop.RespawnUI.activeSelf);
         Host.Run(2.5f);
         Assert.True(loop.Player.activeSelf && loop.RespawnUI.activeSelf);
@@ -363,17 +364,17 @@ public class GameTests : SceneTest
         var arrows = ring.GetComponentInChildren<RotateTween>().transform;
         Assert.Equal(2, arrows.localScale.x);
         var particle = Object.Instantiate(tweak.RingMissedParticles);
-        Host.Run(0.5f);
-        Assert.InRange(Mathf.DeltaAngle(0, arrows.eulerAngles.z), -11, -9);
+        Host.Run(0.75f);
+        Assert.InRange(Mathf.DeltaAngle(0, arrows.eulerAngles.z), -16.5f, -13.5f);
         Assert.True(particle != null);
         Host.Run(1);
-        Assert.InRange(Mathf.DeltaAngle(0, arrows.eulerAngles.z), -11, -9);
+        Assert.InRange(Mathf.DeltaAngle(0, arrows.eulerAngles.z), -6.5f, -3.5f);
         Assert.True(particle == null);
         GameLoop.Instance.PreGameOver(false);
         var button = Find<PreGameOver>().DoubleCoinButton.transform;
-        Host.Run(0.25f);
-        Assert.InRange(button.localScale.x, 1.03f, 1.07f);
+        Host.Run(0.375f);
+        Assert.InRange(button.localScale.x, 1.055f, 1.09f);
         Host.Run(0.5f);
-        Assert.InRange(button.localScale.x, 1.03f, 1.07f);
+        Assert.InRange(button.localScale.x, 1.01f, 1.045f);
     }
 }

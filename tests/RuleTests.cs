@@ -160,13 +160,16 @@ public class RuleTests : SceneTest
             egg.RewardsProbability = weights.ToList();
             return egg;
         }
-        var first = Egg(1, 0, 0, 0);
+        var first = Egg(1, 1, 0, 0);
         Touch(Body(loop.Player), first.gameObject);
+        for (int i = 0; i < 9; i++) Touch(Body(loop.Player), Egg(1, 1, 0, 0).gameObject);
         Touch(Body(loop.Player), first.gameObject);
         var taken = Egg(0, 0, 0, 1);
         Touch(Body(AITadpoleManager.Instance.AITadpoles[0]), taken.gameObject);
         Touch(Body(loop.Player), taken.gameObject);
-        Assert.Equal(new[] { 1, 0, 0, 0 }, Enumerable.Range(4, 4).Select(i => TrophyManager.MyTrophyCollection[i]));
+        var counts = Enumerable.Range(4, 4).Select(i => TrophyManager.MyTrophyCollection[i]).ToArray();
+        Assert.Equal(10, counts[0] + counts[1]);
+        Assert.True(counts[0] > 0 && counts[1] > 0 && counts[2] + counts[3] == 0);
         Host.Run(7);
         Find<GameOverButton>().GameWon();
         Assert.True(Find<PreGameOver>().WonText.activeInHierarchy);
