@@ -162,7 +162,7 @@ namespace GameFramework.UI.Dialogs.Components
     /// <summary>A dialog whose Target holds its content: Show opens it, DoneCancel closes it.</summary>
     public class DialogInstance : MonoBehaviour
     {
-        public enum DialogButtonsType { Custom, Ok, OkCancel }
+        public enum DialogButtonsType { Custom }
 
         public GameObject Target;
         Action<DialogInstance> doneCallback;

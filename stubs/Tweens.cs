@@ -10,7 +10,7 @@ using UnityEngine;
 /// <summary>One tween, a component on the object it moves, as in iTween.</summary>
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInOutSine, easeOutQuad }
+    public enum EaseType { linear }
     public enum LoopType { none, loop, pingPong }
 
     bool isRotation, stopped, backwards;
@@ -79,8 +79,8 @@ public class iTween : MonoBehaviour
 
 namespace DG.Tweening
 {
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum Ease { Unset, Linear, InOutQuad }
+    public enum LoopType { Restart, Yoyo }
+    public enum Ease { Linear }
 
     /// <summary>A rotation tween; it plays from the moment it is made, as DOTween's do.</summary>
     public class Tween

@@ -29,7 +29,6 @@ namespace UnityEngine
         /// <summary>One frame of dt unscaled seconds.</summary>
         public static void Step(float dt = 1 / 60f)
         {
-            Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
             Time.frameDeltaTime = dt * Time.timeScale;
             Time.time += Time.frameDeltaTime;
@@ -107,14 +106,14 @@ namespace UnityEngine
             return root;
         }
 
-        internal static bool InScene(GameObject go)
+        internal static bool ActiveInScene(GameObject go)
         {
             var t = go.transform;
             while (t.parent != null) t = t.parent;
             return !t.gameObject.asset && !go.destroyed && go.activeInHierarchy;
         }
 
-        static bool Live(MonoBehaviour b) => !b.destroyed && b.enabled && InScene(b.gameObject);
+        static bool Live(MonoBehaviour b) => !b.destroyed && b.enabled && ActiveInScene(b.gameObject);
 
         static void StartPass()
         {
@@ -160,20 +159,20 @@ namespace UnityEngine
 
         internal static void Wake(Component c)
         {
-            if (!(c is MonoBehaviour b) || !InScene(b.gameObject)) return;
+            if (!(c is MonoBehaviour b) || !ActiveInScene(b.gameObject)) return;
             if (!b.awoken)
             {
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            if (b.enabled && InScene(b.gameObject)) Send(b, "OnEnable");
+            if (b.enabled && ActiveInScene(b.gameObject)) Send(b, "OnEnable");
         }
 
         internal static void ActiveChanged(GameObject go, bool was)
         {
             if (was == go.activeInHierarchy) return;
             if (was) Disabled(go);
-            else if (InScene(go)) Enabled(go);
+            else if (ActiveInScene(go)) Enabled(go);
         }
 
         static void Enabled(GameObject go)
@@ -285,7 +284,7 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
-        public static float time, unscaledDeltaTime, realtimeSinceStartup;
+        public static float time, realtimeSinceStartup;
         internal static float frameDeltaTime;
         /// <summary>Inside FixedUpdate, the fixed step; else the frame's scaled time.</summary>
         public static float deltaTime => Host.inFixedStep ? fixedDeltaTime : frameDeltaTime;

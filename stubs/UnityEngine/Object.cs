@@ -40,7 +40,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Host.components.OfType<T>().Where(c => Host.InScene((c as Component).gameObject)).ToArray();
+            Host.components.OfType<T>().Where(c => Host.ActiveInScene((c as Component).gameObject)).ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => (T)(Object)Host.Clone((GameObject)(Object)original, null, null);
 
@@ -103,7 +103,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type);
             Attach(c);
-            if (Host.InScene(this)) Host.Wake(c);
+            if (Host.ActiveInScene(this)) Host.Wake(c);
             return c;
         }
 
@@ -167,7 +167,7 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (this is MonoBehaviour b && b.awoken && go.activeInHierarchy && Host.InScene(go))
+                if (this is MonoBehaviour b && b.awoken && go.activeInHierarchy && Host.ActiveInScene(go))
                     Host.Send(b, value ? "OnEnable" : "OnDisable");
             }
         }

@@ -61,7 +61,7 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static bool Live(Component c) => !c.destroyed && Host.InScene(c.gameObject) && (!(c is Behaviour b) || b.enabled);
+        static bool Live(Component c) => !c.destroyed && Host.ActiveInScene(c.gameObject) && (!(c is Behaviour b) || b.enabled);
 
         internal static void Simulate(float dt)
         {

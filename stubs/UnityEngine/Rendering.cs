@@ -35,8 +35,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; name = shader.name; }
+        public Material(Shader shader) { name = shader.name; }
     }
 
     public class AudioClip : Object { }

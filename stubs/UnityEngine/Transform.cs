@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         float WorldAngle => localAngle + (parentTransform is null ? 0 : parentTransform.WorldAngle);
