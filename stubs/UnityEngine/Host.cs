@@ -50,7 +50,7 @@ namespace UnityEngine
             foreach (var c in coroutines.ToArray())
             {
                 if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) coroutines.Remove(c);
-                else if (!(c.routine.Current is WaitForSecondsRealtime w && Time.realtimeSinceStartup < w.until) && !Run(c.owner, () => c.routine.MoveNext()))
+                else if (!(c.routine.Current is WaitForSecondsRealtime w && Time.realtimeSinceStartup < w.until) && !Run(() => c.routine.MoveNext()))
                     coroutines.Remove(c);
             }
             Broadcast("LateUpdate");
@@ -141,10 +141,11 @@ namespace UnityEngine
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == message);
                 methods[(type, message)] = m;
             }
-            if (m != null) Run(b, () => m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }));
+            if (m != null) Run(() => m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }));
         }
 
-        static bool Run(MonoBehaviour b, Func<object> call)
+        /// <summary>Says whether the call returned true.</summary>
+        static bool Run(Func<object> call)
         {
             try
             {
