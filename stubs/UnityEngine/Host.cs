@@ -113,7 +113,8 @@ namespace UnityEngine
             return !t.gameObject.asset && !go.destroyed && go.activeInHierarchy;
         }
 
-        static bool Live(MonoBehaviour b) => !b.destroyed && b.enabled && ActiveInScene(b.gameObject);
+        /// <summary>Not destroyed, enabled (for a Behaviour), and active in the scene.</summary>
+        internal static bool Live(Component c) => !c.destroyed && (!(c is Behaviour b) || b.enabled) && ActiveInScene(c.gameObject);
 
         static void StartPass()
         {

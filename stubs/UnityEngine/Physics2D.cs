@@ -61,12 +61,10 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static bool Live(Component c) => !c.destroyed && Host.ActiveInScene(c.gameObject) && (!(c is Behaviour b) || b.enabled);
-
         internal static void Simulate(float dt)
         {
-            foreach (var body in Host.components.OfType<Rigidbody2D>().Where(Live).ToArray()) body.Simulate(dt);
-            var colliders = Host.components.OfType<Collider2D>().Where(Live).ToArray();
+            foreach (var body in Host.components.OfType<Rigidbody2D>().Where(Host.Live).ToArray()) body.Simulate(dt);
+            var colliders = Host.components.OfType<Collider2D>().Where(Host.Live).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
@@ -75,16 +73,16 @@ namespace UnityEngine
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra is null && rb is null) || ReferenceEquals(ra, rb) || !a.bounds.Intersects(b.bounds)) continue;
                     now.Add((a, b));
-                    if (touching.Contains((a, b)) || !Live(a) || !Live(b)) continue;
+                    if (touching.Contains((a, b)) || !Host.Live(a) || !Host.Live(b)) continue;
                     if (a.isTrigger || b.isTrigger)
                     {
                         a.gameObject.SendMessage("OnTriggerEnter2D", b);
-                        if (Live(b)) b.gameObject.SendMessage("OnTriggerEnter2D", a);
+                        if (Host.Live(b)) b.gameObject.SendMessage("OnTriggerEnter2D", a);
                     }
                     else
                     {
                         a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = b });
-                        if (Live(b)) b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a });
+                        if (Host.Live(b)) b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a });
                     }
                 }
             touching = now;
