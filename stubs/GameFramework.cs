@@ -165,19 +165,16 @@ namespace GameFramework.UI.Dialogs.Components
         public enum DialogButtonsType { Custom }
 
         public GameObject Target;
-        Action<DialogInstance> doneCallback;
 
         public void Show(string title, string titleKey, string text, string textKey, string text2, string text2Key,
             Sprite sprite, Action<DialogInstance> doneCallback, bool modal, DialogButtonsType dialogButtons, string[] buttonKeys)
         {
-            this.doneCallback = doneCallback;
             Target.SetActive(true);
         }
 
         public void DoneCancel()
         {
             Target.SetActive(false);
-            doneCallback?.Invoke(this);
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-ins for the smaller plug-ins, written from the project's calls: PrefsEditor's secure prefs
 // (plain values through PlayerPrefs under the same keys, no cipher), BeautifulTransitions
-// (transitions are a renderer's work: none is played and the callback is called; the camera shake
+// (transitions are a renderer's work: none is played; the camera shake
 // moves the camera), the Heyzap ads SDK (a fetched ad is available and shows at once; a rewarded
 // one is watched to the end) and the CnControls namespace that the project imports.
 using System;
@@ -26,7 +26,6 @@ namespace BeautifulTransitions.Scripts.Transitions
         public static void TransitionOut(GameObject target, Action onComplete = null)
         {
             Debug.Log("Transition out " + target.name);
-            onComplete?.Invoke();
         }
     }
 }

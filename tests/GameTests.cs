@@ -311,6 +311,16 @@ public class GameTests : SceneTest
     }
 
     [Fact]
+    public void DefaultAdIsShownFromTheRewardDialogAndTheDoubleCoinButton()
+    {
+        Scenes.Title();
+        Find<RewardUI>().ShowDefaultAd();
+        Scenes.Arcade();
+        Find<PreGameOver>().DoubleCoinButton.GetComponent<OnButtonClickToDoubleCoin>().ShowDefaultAd();
+        Assert.Equal(2, Log.Count(l => l.text == "Unity Ads: default ad shown"));
+    }
+
+    [Fact]
     public void LevelTrophiesFollowTheRewardFlags()
     {
         var loop = Play();

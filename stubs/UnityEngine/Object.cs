@@ -19,7 +19,6 @@ namespace UnityEngine
         static bool IsNull(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -32,8 +31,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            var go = target as GameObject ?? ((Component)target).gameObject;
-            go.kept = true;
+            ((GameObject)target).kept = true;
         }
 
         /// <summary>The first object of the scene, active in its hierarchy, holding a T; prefabs are not seen.</summary>
@@ -67,14 +65,11 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
             Host.objects.Add(this);
             Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
-            foreach (var type in components.Where(t => t != typeof(RectTransform))) AddComponent(type);
         }
 
         public Transform transform => (Transform)components[0];

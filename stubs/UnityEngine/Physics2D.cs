@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        public float mass = 1, drag, angularDrag = 0.05f;
+        public float drag, angularDrag = 0.05f;
         public Vector2 velocity;
         /// <summary>Degrees per second.</summary>
         public float angularVelocity;
@@ -21,8 +21,8 @@ namespace UnityEngine
 
         internal void Simulate(float dt)
         {
-            velocity = (velocity + force * (dt / mass)) * (1 / (1 + drag * dt));
-            angularVelocity = (angularVelocity + torque * Mathf.Rad2Deg * dt / mass) * (1 / (1 + angularDrag * dt));
+            velocity = (velocity + force * dt) * (1 / (1 + drag * dt));
+            angularVelocity = (angularVelocity + torque * Mathf.Rad2Deg * dt) * (1 / (1 + angularDrag * dt));
             force = Vector2.zero;
             torque = 0;
             transform.position += (Vector3)(velocity * dt);
@@ -33,7 +33,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         public abstract Bounds bounds { get; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
@@ -47,7 +46,7 @@ namespace UnityEngine
             get
             {
                 var s = transform.lossyScale;
-                return new Bounds(transform.position + (Vector3)offset, new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y)));
+                return new Bounds(transform.position, new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y)));
             }
         }
     }

@@ -23,7 +23,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Rect rect = new Rect(0, 0, 100, 100);
+        public Rect rect = new Rect(100, 100);
     }
 
     public class Texture : Object { }

@@ -1,5 +1,5 @@
 // Stand-ins for Unity's analytics and ads services: analytics events are logged and nothing is sent;
-// no Unity Ads placement is ever initialised by the project, so none is ready.
+// the default Unity Ads placement always has an ad ready, and showing it logs it (nothing is drawn).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +7,7 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult { Ok }
     public enum AcquisitionType { Soft, Premium }
-    public enum StoreType { Soft, Premium }
+    public enum StoreType { Soft }
 
     public static class Analytics
     {
@@ -53,7 +53,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool IsReady() => false;
-        public static void Show() => Debug.Log("Unity Ads: no ad is ready");
+        public static bool IsReady() => true;
+        public static void Show() => Debug.Log("Unity Ads: default ad shown");
     }
 }
