@@ -18,10 +18,10 @@ public class LevelCoin : MonoBehaviour {
 	{
 		if(collider.tag == "PlayerCollider")
 		{
-			// The coin is not removed here, so each entry by "PlayerCollider" counts again.
 			GameLoop.Instance.ChangeLevelCoin(-1);
 			GameLoop.Instance.AddCoin(1);
 			GUIManager.Instance.UpdateCoinUI();
+			Destroy(gameObject);
 		}
 	}
 }

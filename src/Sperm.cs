@@ -21,7 +21,7 @@ public class Sperm : MonoBehaviour {
 	public bool isSpeedUp;
 	protected float originalEngineForce;
 	protected float SpeedUpMultiplier = 1.1f;
-	protected float ExtraSpeedMultiplier = 1.2f;
+	protected float ExtraSpeedMultiplier = 1f;
 	protected float StreakSpeedMultiplier = 1.2f;
 
 	// Use this for initialization

@@ -160,6 +160,7 @@ public class TadpolesChoiceUI : MonoBehaviour {
     public void Unlock()
     {
         IAPManager.purchaseSucceededEvent += OnPurchaseTadpoleSucceedded;
+        IAPManager.purchaseFailedEvent += OnPurchaseFailed;
         IAPManager.PurchaseProduct(TadpolesManager.Instance.AllTadpoleTypes[currentDisplayCharacter].IAPString);
         if(DBManager.isPurchased(TadpolesManager.Instance.AllTadpoleTypes[currentDisplayCharacter].IAPString))
         {
@@ -171,6 +172,7 @@ public class TadpolesChoiceUI : MonoBehaviour {
     public void BuyPacifier()
     {
         IAPManager.purchaseSucceededEvent += OnPurchasePacifierSucceedded;
+        IAPManager.purchaseFailedEvent += OnPurchaseFailed;
         IAPManager.PurchaseProduct("pacifier_" +currentPacifier);
         if (DBManager.isPurchased("pacifier_" + currentPacifier))
         {
@@ -227,6 +229,9 @@ public class TadpolesChoiceUI : MonoBehaviour {
 
     private void OnPurchaseFailed(string error)
     {
+        IAPManager.purchaseFailedEvent -= OnPurchaseFailed;
+        IAPManager.purchaseSucceededEvent -= OnPurchaseTadpoleSucceedded;
+        IAPManager.purchaseSucceededEvent -= OnPurchasePacifierSucceedded;
     }
 
 

@@ -232,7 +232,6 @@ public class GameTests : SceneTest
     {
         var loop = Play();
         var car = loop.Player.GetComponent<CarController>();
-        loop.ResetStreak();
         loop.SpeedUpToogle(true);
         Assert.Equal(165, car.MaximumEngineForce, 3);
         Assert.True(loop.SpeedUpIndicator.activeSelf && !loop.SpeedUpIndicatorExtra.activeSelf);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GameFramework.GameStructure;
 using GameFramework.GameStructure.Levels;
 using PrefsEditor;
 using SIS;
@@ -103,7 +104,7 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
-    public void ChooserClampsAndTooFewCoinsUnlockNothing()
+    public void ChooserClampsAndAFailedPurchaseUnlocksNothingThenOrLater()
     {
         Scenes.Title();
         var ui = Find<TadpolesChoiceUI>();
@@ -118,12 +119,32 @@ public class RuleTests : SceneTest
         Assert.Equal(400, Coins);
         Assert.False(tadpoles.MyTadpoleCollection[3]);
         Assert.Equal(0, tadpoles.CurrentTadpoleType.GetTadpoleID());
+        ui.BuyPacifier();
+        Assert.Equal(350, Coins);
+        Assert.True(tadpoles.MyPacifiersCollection[3]);
+        Assert.False(tadpoles.MyTadpoleCollection[3]);
         ui.NextChar(-10);
         ui.NextPacifier(-10);
         Host.Step();
         Assert.Equal("Wriggles", TextOf(ui.TadpoleName));
         Assert.Same(tadpoles.Pacifiers[0], ui.PacifierGO.GetComponent<SpriteRenderer>().sprite);
         Assert.True(ui.OKButton.activeSelf);
+    }
+
+    [Fact]
+    public void APickedUpCoinPaysNothingMoreAfterARespawnBelowIt()
+    {
+        var loop = Play();
+        var sperm = Body(loop.Player).GetComponent<Sperm>();
+        var coin = Ahead<LevelCoin>(loop).transform.position;
+        Assert.True(Host.RunUntil(() => loop.Player.transform.position.y > coin.y + 2, 10));
+        int coins = GameManager.Instance.Player.Coins, left = loop.GetLevelTotalCoins();
+        Assert.True(sperm.MyLastCheckPoint.transform.position.y < coin.y - 2);
+        sperm.KillMe();
+        Host.Run(4.6f);
+        loop.ResumePlayerAfterRespawn();
+        Assert.True(Host.RunUntil(() => loop.Player.transform.position.y > coin.y + 2, 10));
+        Assert.Equal((coins, left), (GameManager.Instance.Player.Coins, loop.GetLevelTotalCoins()));
     }
 
     [Fact]
