@@ -1,4 +1,4 @@
-// The host's part: Unity would load the title and arcade game scenes and their prefabs from its
+// The host's part: Unity would load the title, arcade and level game scenes and their prefabs from its
 // scene files. Here they are built in code, with the fields the editor would set, and started.
 // Every root is built inactive and activated in order when the scene starts, so each Awake sees its
 // fields set, as in a loaded scene. Art and sound are blank placeholders. The example and the tests
@@ -80,13 +80,23 @@ public static class Scenes
     }
 
     /// <summary>Unloads the title scene (the objects kept by DontDestroyOnLoad stay) and starts the arcade game scene.</summary>
-    public static void Arcade()
+    public static void Arcade() => Game(1, GameLoop.GameModes.Arcade);
+
+    /// <summary>
+    /// Unloads the title scene and starts the level game scene of the given level (from 6 on, the
+    /// levels with trophies): no chunks are generated; the level's track, a ring, two coins and an
+    /// egg drawing from the level's four trophies, is laid out above the first chunk.
+    /// </summary>
+    public static void Level(int number) => Game(number, GameLoop.GameModes.Level);
+
+    static void Game(int levelNumber, GameLoop.GameModes mode)
     {
+        bool arcade = mode == GameLoop.GameModes.Arcade;
         Host.LoadScene();
         Begin();
         var level = Root("SetSceneLevel").AddComponent<SetSceneLevel>();
         level.WorldID = 1;
-        level.LevelID = 1;
+        level.LevelID = levelNumber;
         Root("LevelManager").AddComponent<LevelManager>();
         Managers();
         var tweak = Root("TweakManager").AddComponent<TweakManager>();
@@ -112,7 +122,7 @@ public static class Scenes
         var over = Ui(canvas, "PreGameOver");
         var target = over.AddComponent<DialogInstance>().Target = Ui(over, "Content", false);
         var pre = over.AddComponent<PreGameOver>();
-        pre.isArcadeMode = true;
+        pre.isArcadeMode = arcade;
         pre.WonText = Label(target, "Won");
         pre.LoseText = Label(target, "Lose");
         pre.Coin = Ui(target, "Coin");
@@ -152,16 +162,25 @@ public static class Scenes
         loop.PerfectClip = Art<AudioClip>("Perfect");
         loop.MissClip = Art<AudioClip>("Miss");
         loop.DeathClip = Art<AudioClip>("Death");
-        loop.IsRewardCoinOnlyIfWon = false;
+        loop.LevelGameMode = mode;
         loop.FirstChunk = first;
-        loop.ChunkPrefabs = new List<GameObject>
-        {
-            Chunk("Rings", 0), Chunk("Coins", 0, coins: true), Chunk("Shifted", 2), Chunk("Viruses", 0, viruses: true), Chunk("ShiftedViruses", -2, viruses: true)
-        };
-        loop.ChunkPredesignedSequence = loop.ChunkPrefabs.Take(2).ToList();
-        loop.EggChunks = new List<GameObject> { Chunk("Egg", egg: 0), Chunk("GoldenEgg", egg: 4) };
         loop.ProbabiliytoShowNextEggChunk = new List<float> { 0, 0.5f, 1 };
-        loop.ScoreToEnhanceEggChunkProbit = 10;
+        if (arcade)
+        {
+            loop.IsRewardCoinOnlyIfWon = false;
+            loop.ChunkPrefabs = new List<GameObject>
+            {
+                Chunk("Rings", 0), Chunk("Coins", 0, coins: true), Chunk("Shifted", 2), Chunk("Viruses", 0, viruses: true), Chunk("ShiftedViruses", -2, viruses: true)
+            };
+            loop.ChunkPredesignedSequence = loop.ChunkPrefabs.Take(2).ToList();
+            loop.EggChunks = new List<GameObject> { Chunk("Egg", egg: 0), Chunk("GoldenEgg", egg: 4) };
+            loop.ScoreToEnhanceEggChunkProbit = 10;
+        }
+        else
+        {
+            var track = new[] { Chunk("Rings", prefab: false), Chunk("Coins", coins: true, prefab: false), Chunk("Egg", egg: (levelNumber - 6) * 4, prefab: false) };
+            for (int i = 0; i < track.Length; i++) track[i].transform.position = new Vector3(0, 39.5f + 19.5f * i);
+        }
 
         var debug = Root("Debug", true);
         Label(debug, "Controls").AddComponent<DebugControlText>();

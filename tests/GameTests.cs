@@ -320,16 +320,42 @@ public class GameTests : SceneTest
     }
 
     [Fact]
+    public void LevelGameOverShowsAndPaysTheCoinsOnlyWhenWon()
+    {
+        var loop = Play(() => Scenes.Level(6));
+        var over = Find<PreGameOver>();
+        int funds = Coins;
+        loop.AddCoin(5);
+        GameManager.Instance.Player.Lives = 0;
+        Host.Run(0.1f);
+        Assert.True(over.LoseText.activeSelf && over.GetComponent<DialogInstance>().Target.activeSelf);
+        Assert.False(over.Coin.activeSelf || over.DoubleCoinButton.activeSelf);
+        over.Exit();
+        Assert.Equal(funds, Coins);
+
+        Scenes.Level(6);
+        loop = GameLoop.Instance;
+        over = Find<PreGameOver>();
+        Assert.True(Host.RunUntil(() => loop.ReadyUI.activeSelf, 10));
+        loop.StartGame();
+        Assert.True(Host.RunUntil(() => Find<ShowWonTrophyDialog>().WonButton.activeInHierarchy, 20));
+        Find<GameOverButton>().GameWon();
+        Assert.True(over.WonText.activeSelf && over.Coin.activeSelf && over.DoubleCoinButton.activeSelf);
+        Assert.Equal("2", TextOf(over.CoinNumberText));
+        over.Exit();
+        Assert.Equal(funds + 2, Coins);
+    }
+
+    [Fact]
     public void LevelTrophiesFollowTheRewardFlags()
     {
-        var loop = Play();
-        GameManager.Instance.Levels.SetSelected(6);
+        var loop = Play(() => Scenes.Level(6));
+        Assert.True(Host.RunUntil(() => loop.GetLevelTotalCoins() == 0, 10));
         loop.DetermineRewardFlag();
-        Assert.Equal(new[] { true, true, false, false }, loop.RewardConditionFlags);
-        TrophyManager.Instance.DummyGiveTrophy();
-        Assert.Equal(1, TrophyManager.MyTrophyCollection[1]);
-        Assert.Equal(0, TrophyManager.Instance.LevelTrophyReward().TrophyID);
-        Assert.Null(TrophyManager.Instance.LevelTrophyReward());
+        Assert.Equal(new[] { true, true, true, false }, loop.RewardConditionFlags);
+        for (int i = 0; i < 4; i++) TrophyManager.Instance.DummyGiveTrophy();
+        Assert.Equal(new[] { 1, 1, 1, 0 }, Enumerable.Range(0, 4).Select(i => TrophyManager.MyTrophyCollection[i]));
+        Assert.StartsWith("{\"0\":1,\"1\":1,\"2\":1,\"3\":0,", PlayerPrefs.GetString("CollectionJson"));
     }
 
     [Fact]

@@ -47,10 +47,9 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
-    public void AdsFollowThePlayCountsAndNoAdsAndCoinsFollowTheRunRules()
+    public void AdsFollowThePlayCountsAndNoAds()
     {
         var loop = Play();
-        var over = Find<PreGameOver>();
         SecurePlayerPrefs.SetInt("PlayTimes", 3);
         loop.PreGameOver(false);
         Assert.False(Logged("Heyzap: interstitial"));
@@ -66,16 +65,9 @@ public class RuleTests : SceneTest
         PlayerPrefs.SetInt("SIS.purchased.no_ads", 1);
         SecurePlayerPrefs.SetInt("PlayTimes", 4);
         Log.Clear();
-        over.isArcadeMode = false;
-        loop.IsRewardCoinOnlyIfWon = true;
-        loop.AddCoin(5);
         loop.PreGameOver(false);
         Assert.False(Logged("Heyzap"));
         Assert.Equal(4, SecurePlayerPrefs.GetInt("PlayTimes"));
-        Assert.False(over.Coin.activeSelf || over.DoubleCoinButton.activeSelf);
-        int funds = Coins;
-        over.Exit();
-        Assert.Equal(funds, Coins);
     }
 
     [Fact]

@@ -36,11 +36,11 @@ public abstract class SceneTest : IDisposable
     protected static string TextOf(GameObject go) => go.GetComponent<Text>().text;
     protected static GameObject Body(GameObject tadpole) => tadpole.GetComponentInChildren<Sperm>().gameObject;
 
-    /// <summary>The title scene, then the arcade scene; the player swims up to the ready point and starts.</summary>
-    protected static GameLoop Play()
+    /// <summary>The title scene, then the arcade scene (or the given one); the player swims up to the ready point and starts.</summary>
+    protected static GameLoop Play(Action scene = null)
     {
         Scenes.Title();
-        Scenes.Arcade();
+        (scene ?? Scenes.Arcade)();
         Assert.True(Host.RunUntil(() => GameLoop.Instance.ReadyUI.activeSelf, 10));
         GameLoop.Instance.StartGame();
         Host.Run(0.5f);
