@@ -1,6 +1,8 @@
 // The example: starts the title scene, claims the free prize and buys a lucky draw, then plays one
 // whole arcade run as a player would (start when ready, steer for the rings with the input axis,
 // resume after each respawn, continue after a trophy, exit the game-over dialog) and prints it.
+// Given a level number (`dotnet run --project example -- 6`), it plays that level game scene instead,
+// which ends at its egg: once the trophy has been revealed the run is ended as won.
 using System;
 using System.Linq;
 using GameFramework.GameStructure;
@@ -10,7 +12,7 @@ using UnityEngine;
 
 public static class Program
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
         Scenes.Title();
         Host.Step();
@@ -22,8 +24,9 @@ public static class Program
         shop.BuyLuckyDraw();
         Host.Run(7);
         Say("lucky draw: pacifier " + TadpolesManager.Instance.Pacifiers.IndexOf(TadpolesManager.Instance.CurrentPacifier) + " won, " + GameDataManager.Instance.GetCoins() + " coins");
-        Scenes.Arcade();
-        Say("arcade scene: " + AITadpoleManager.Instance.AITadpolePrefabs.Count + " AI tadpoles, " + GameManager.Instance.Player.Lives + " lives");
+        if (args.Length > 0) Scenes.Level(int.Parse(args[0]));
+        else Scenes.Arcade();
+        Say((args.Length > 0 ? "level " + args[0] : "arcade") + " scene: " + AITadpoleManager.Instance.AITadpolePrefabs.Count + " AI tadpoles, " + GameManager.Instance.Player.Lives + " lives");
         Play(600);
     }
 
@@ -63,8 +66,10 @@ public static class Program
             if (continueAt < 0 && won.WonButton.activeInHierarchy) continueAt = Time.time + 7;
             if (continueAt >= 0 && Time.time >= continueAt)
             {
-                Say("trophy revealed, " + TrophyManager.Instance.NumberOfTrophyOwned() + " owned: continue");
-                UnityEngine.Object.FindObjectOfType<ContinueButton>().Continue();
+                bool end = loop.LevelGameMode == GameLoop.GameModes.Level;
+                Say("trophy revealed, " + TrophyManager.Instance.NumberOfTrophyOwned() + " owned: " + (end ? "game over" : "continue"));
+                if (end) UnityEngine.Object.FindObjectOfType<GameOverButton>().GameWon();
+                else UnityEngine.Object.FindObjectOfType<ContinueButton>().Continue();
                 continueAt = -1;
             }
             if (over.Target.activeSelf)
