@@ -183,6 +183,8 @@ public class ShowWonTrophyDialog : MonoBehaviour
         {
             NewText.SetActive(false);
             currentTrophyID = id;
+            if (rewardGameobject != null) { Destroy(rewardGameobject); }
+            if (EggGameObject != null) { Destroy(EggGameObject); }
             rewardGameobject = Instantiate(rewardObject.TrophyGameObject,new Vector3(100,100),transform.rotation);
             EggGameObject = Instantiate(EggGameObjectPrefab, new Vector3(100, 100), transform.rotation);
             EggGameObject.transform.SetParent(RewardAnchor.transform,false);
@@ -217,6 +219,8 @@ public class ShowWonTrophyDialog : MonoBehaviour
 
         {
             currentTrophyID = id;
+            if (rewardGameobject != null) { Destroy(rewardGameobject); }
+            if (EggGameObject != null) { Destroy(EggGameObject); }
             rewardGameobject = Instantiate(Pacifier, new Vector3(100, 100), transform.rotation);
             EggGameObject = Instantiate(EggGameObjectPrefab, new Vector3(100, 100), transform.rotation);
             EggGameObject.transform.SetParent(RewardAnchor.transform, false);

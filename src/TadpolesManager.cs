@@ -127,7 +127,10 @@ public class TadpolesManager : MonoBehaviour
             if (TadpolesJson != string.Empty)
             {
                 Dictionary<int, bool> LocalTadpoleCollection = JsonConvert.DeserializeObject<Dictionary<int, bool>>(TadpolesJson);
-                MyTadpoleCollection = LocalTadpoleCollection;
+                foreach (KeyValuePair<int, bool> saved in LocalTadpoleCollection)
+                {
+                    MyTadpoleCollection[saved.Key] = saved.Value;
+                }
             }
         }
         catch (System.Exception e)
@@ -161,7 +164,10 @@ public class TadpolesManager : MonoBehaviour
             if (PacifiersJson != string.Empty)
             {
                 Dictionary<int, bool> LocalPacifierCollection = JsonConvert.DeserializeObject<Dictionary<int, bool>>(PacifiersJson);
-                MyPacifiersCollection = LocalPacifierCollection;
+                foreach (KeyValuePair<int, bool> saved in LocalPacifierCollection)
+                {
+                    MyPacifiersCollection[saved.Key] = saved.Value;
+                }
             }
         }
         catch (System.Exception e)

@@ -196,7 +196,10 @@ public class TrophyManager : MonoBehaviour
             if (CollectionJson != string.Empty)
             {
                 Dictionary<int, int> localTrophyCollection = JsonConvert.DeserializeObject<Dictionary<int, int>>(CollectionJson);
-                MyTrophyCollection = localTrophyCollection;
+                foreach (KeyValuePair<int, int> saved in localTrophyCollection)
+                {
+                    MyTrophyCollection[saved.Key] = saved.Value;
+                }
             }
         }
         catch (System.Exception e)

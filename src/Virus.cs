@@ -10,6 +10,7 @@ public class Virus : MonoBehaviour {
     protected bool isPreviousStreakCritical;
     protected bool isCurrentStreakCritical;
     protected float defaultAlpha = 255;
+    protected Color defaultColor;
     public float size = 0.75f;
 
     void Awake()
@@ -23,6 +24,7 @@ public class Virus : MonoBehaviour {
             GetComponent<Rigidbody2D>().angularVelocity = OverridingAngularVelocity;
         }
         defaultAlpha = GetComponent<SpriteRenderer>().color.a;
+        defaultColor = GetComponent<SpriteRenderer>().color;
         gameObject.transform.localScale = new Vector3(size, size, 1);
 
     }
@@ -32,7 +34,6 @@ public class Virus : MonoBehaviour {
         isCurrentStreakCritical = GameLoop.Instance.GetMultiplier() >= GameLoop.Instance.CriticalMultiplier;
         if (isCurrentStreakCritical != isPreviousStreakCritical)
         {
-            Color originalColor = GetComponent<SpriteRenderer>().color;
             if (isCurrentStreakCritical)
             {
                 Color c = new Color(255, 255, 255, 0.5f);
@@ -41,7 +42,7 @@ public class Virus : MonoBehaviour {
             else
             {
 
-                Color c = new Color(originalColor.r, originalColor.g, originalColor.b, defaultAlpha);
+                Color c = new Color(defaultColor.r, defaultColor.g, defaultColor.b, defaultAlpha);
                 GetComponent<SpriteRenderer>().color = c;
 
             }

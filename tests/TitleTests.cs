@@ -184,6 +184,15 @@ public class TitleTests : SceneTest
         Assert.Equal(2, tadpoles.CurrentTadpoleType.GetTadpoleID());
         Assert.Same(tadpoles.Pacifiers[3], tadpoles.CurrentPacifier);
         Assert.Equal(1, TrophyManager.MyTrophyCollection[5]);
+
+        PlayerPrefs.SetString("TadpolesJson", "{\"0\":true,\"1\":true}");
+        PlayerPrefs.SetString("PacifiersJson", "{\"0\":true}");
+        PlayerPrefs.SetString("CollectionJson", "{\"0\":1}");
+        Host.LoadScene();
+        Scenes.Title();
+        tadpoles = TadpolesManager.Instance;
+        Assert.Equal((4, 4, 8), (tadpoles.MyTadpoleCollection.Count, tadpoles.MyPacifiersCollection.Count, TrophyManager.MyTrophyCollection.Count));
+        Assert.True(tadpoles.MyTadpoleCollection[1] && !tadpoles.IsAllPacifierDrawn() && TrophyManager.MyTrophyCollection[0] == 1);
     }
 
     [Fact]
