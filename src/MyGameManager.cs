@@ -1,7 +1,7 @@
 using GameFramework.GameStructure;
 using UnityEngine;
 using GameFramework.GameObjects.Managers;
-using GameFramework.Localization;
+using GameFramework.Localisation;
 using GameFramework.GameStructure.InAppPurchasing;
 using GameFramework.GameStructure.EventLog;
 using CnControls;

@@ -155,8 +155,6 @@ namespace GameFramework.Localisation
     }
 }
 
-namespace GameFramework.Localization { }
-
 namespace GameFramework.UI.Dialogs.Components
 {
     /// <summary>A dialog whose Target holds its content: Show opens it, DoneCancel closes it.</summary>
