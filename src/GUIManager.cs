@@ -17,7 +17,7 @@ public class GUIManager : MonoBehaviour {
 	public float ScoreScaleUpTime = 0.5f;
 	public iTween.EaseType ScoreScaleUpEaseType = iTween.EaseType.linear;
 
-	protected Vector3 originalMultiplierSize;
+	protected Vector3 originalScoreSize;
 
 	// Use this for initialization
 	void Start () {
@@ -25,7 +25,7 @@ public class GUIManager : MonoBehaviour {
 		Instance = this;
 		// The score's base scale is saved here and restored when the multiplier drops to 1 or
 		// below.
-		originalMultiplierSize = ScoreText.transform.localScale;
+		originalScoreSize = ScoreText.transform.localScale;
 	}
 	
 	// Update is called once per frame
@@ -61,7 +61,7 @@ public class GUIManager : MonoBehaviour {
 		}
 		else if(GameLoop.Instance.GetMultiplier() <= 1)
 		{
-			ScoreText.transform.localScale = originalMultiplierSize;
+			ScoreText.transform.localScale = originalScoreSize;
 		}
 	}
 

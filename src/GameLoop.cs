@@ -276,10 +276,10 @@ public class GameLoop : MonoBehaviour {
     }
 
     private GameObject ChooseNextChunk() {
-        GameObject temp;
+        GameObject nextChunk;
 
         if (totalChunksGenerated < ChunkPredesignedSequence.Count) {
-            temp = ChunkPredesignedSequence[totalChunksGenerated];
+            nextChunk = ChunkPredesignedSequence[totalChunksGenerated];
         } else {
             int difficultyLow = 0;
 
@@ -288,7 +288,7 @@ public class GameLoop : MonoBehaviour {
             }
 
             currentTargetChunkPrefabIndex = UnityEngine.Random.Range(difficultyLow, currentChunkTypesIndexes);
-            temp = ChunkPrefabs[currentTargetChunkPrefabIndex];
+            nextChunk = ChunkPrefabs[currentTargetChunkPrefabIndex];
         }
 
         float probit = UnityEngine.Random.value;
@@ -299,11 +299,11 @@ public class GameLoop : MonoBehaviour {
         }
 
         if (probit < currentProbitToShowEggChunk) {
-            temp = EggChunks[currentRewardLevel];
+            nextChunk = EggChunks[currentRewardLevel];
             currentProbitToShowEggChunk = 0;
         }
 
-        return temp;
+        return nextChunk;
     }
 
     private int NextChunkIndex(int thisChunkIndex) {
@@ -339,15 +339,15 @@ public class GameLoop : MonoBehaviour {
 
     private void AdvanceRewardLevel() {
 
-        int temp = currentRewardLevel;
+        int rewardLevel = currentRewardLevel;
 
-        if (temp >= EggChunks.Count) {
-            temp = EggChunks.Count - 1;
+        if (rewardLevel >= EggChunks.Count) {
+            rewardLevel = EggChunks.Count - 1;
         }
 
-        if (currentProbitToShowEggChunk < ProbabiliytoShowNextEggChunk[temp])
+        if (currentProbitToShowEggChunk < ProbabiliytoShowNextEggChunk[rewardLevel])
         {
-            currentProbitToShowEggChunk = ProbabiliytoShowNextEggChunk[temp];
+            currentProbitToShowEggChunk = ProbabiliytoShowNextEggChunk[rewardLevel];
         }
         Debug.Log("Advance to reward level " + currentRewardLevel);
         Debug.Log("CurrentProbitToShowEgg " + currentProbitToShowEggChunk);

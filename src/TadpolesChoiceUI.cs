@@ -247,9 +247,9 @@ public class TadpolesChoiceUI : MonoBehaviour {
         if (IAPManager.GetIAPObject("pacifier_" + currentPacifier) != null)
         {
             
-            string costList = IAPManager.GetIAPObject("pacifier_" + currentPacifier).realPrice;
+            string cost = IAPManager.GetIAPObject("pacifier_" + currentPacifier).realPrice;
 
-            PacifierCostText.GetComponent<Text>().text = string.Empty + costList;
+            PacifierCostText.GetComponent<Text>().text = string.Empty + cost;
         }
         else
         {

@@ -317,11 +317,11 @@ public class TadpolesManager : MonoBehaviour
 
     public int NumberOfPacifierOwned()
     {
-        var OwnedTadpole = MyPacifiersCollection
+        var OwnedPacifier = MyPacifiersCollection
             .Where(p => p.Value == true)
             .ToDictionary(p => p.Key, p => p.Value);
 
-        return OwnedTadpole.Count;
+        return OwnedPacifier.Count;
     }
 
     public class TadpoleType

@@ -91,15 +91,15 @@ public class TrophyManager : MonoBehaviour
         int startID = (GameManager.Instance.Levels.Selected.Number - StartingLevel) * NumberOfPrizePerLevel;
         int trophyID = startID;
         // the trophies flag
-        bool[] bools = new bool[4]{
+        bool[] isTrophyOwned = new bool[4]{
             false,
             false,
             false,
             false
         };
-        for (int k = 0; k < bools.Length; k++)
+        for (int k = 0; k < isTrophyOwned.Length; k++)
         {
-            bools[k] = false;
+            isTrophyOwned[k] = false;
             int number;
             if (MyTrophyCollection.TryGetValue(startID + k, out number))
             {
@@ -110,7 +110,7 @@ public class TrophyManager : MonoBehaviour
                     Debug.Log("" + ID + ". number" + number);
 
                     // it is owned before
-                    bools[k] = true;
+                    isTrophyOwned[k] = true;
                 }
             }
         }
@@ -119,19 +119,19 @@ public class TrophyManager : MonoBehaviour
         // case default give 1 trophy (4 size)
         isNewAvailable = true;
        
-        if (GameLoop.Instance.RewardConditionFlags[3] == true && bools[3] == false)
+        if (GameLoop.Instance.RewardConditionFlags[3] == true && isTrophyOwned[3] == false)
         {
             trophyID = startID + 3;
         }
-        else if (GameLoop.Instance.RewardConditionFlags[2] == true && bools[2] == false)
+        else if (GameLoop.Instance.RewardConditionFlags[2] == true && isTrophyOwned[2] == false)
         {
             trophyID = startID + 2;
         }
-        else if (GameLoop.Instance.RewardConditionFlags[1] == true && bools[1] == false)
+        else if (GameLoop.Instance.RewardConditionFlags[1] == true && isTrophyOwned[1] == false)
         {
             trophyID = startID + 1;
         }
-        else if(bools[0] == false)
+        else if(isTrophyOwned[0] == false)
         {
             trophyID = startID;
         }
