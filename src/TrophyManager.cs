@@ -158,11 +158,10 @@ public class TrophyManager : MonoBehaviour
 
     public bool RewardTrophy(int id)
     {
-        int trophyID = id;
-        bool isRepeatedly = MyTrophyCollection[trophyID] > 0;
+        bool isRepeatedly = MyTrophyCollection[id] > 0;
 
-        MyTrophyCollection[trophyID]++;
-        Trophy Reward = AllTrophies[trophyID];
+        MyTrophyCollection[id]++;
+        Trophy Reward = AllTrophies[id];
 
         SaveCurrentTrophyCollection();
         var data = new Dictionary<string, object>()
